@@ -1,0 +1,7 @@
+namespace PublishingPortal.DomainModel.Dtos
+{
+    public class ConfirmEmailRequest
+    {
+        public string Token { get; set; }
+    }
+}
