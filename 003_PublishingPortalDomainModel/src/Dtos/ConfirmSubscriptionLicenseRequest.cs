@@ -1,5 +1,6 @@
 using System;
 using Stripe;
+using StripeSubscription = Stripe.Subscription;
 
 namespace PublishingPortal.DomainModel.Dtos
 {
