@@ -391,7 +391,7 @@ namespace SDKShim
         public static extern Return ID_Password(IntPtr hSession, [In, MarshalAs(UnmanagedType.U1)] Password Command, [MarshalAs(UnmanagedType.LPStr)] string Password1, [MarshalAs(UnmanagedType.LPStr)] string Password2);
 
         [DllImport("magapi.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "ID_Control")]
-        public static extern Return ID_Control(IntPtr hSession, [In, MarshalAs(UnmanagedType.U1)] Action ReadWrite, [In, Out, MarshalAs(UnmanagedType.U1)] ref ControlFlags Param);
+        public static extern Return ID_Control(IntPtr hSession, [In, MarshalAs(UnmanagedType.U1)] Action ReadWrite, [In, Out, MarshalAs(UnmanagedType.U4)] ref ControlFlags Param);
 
         [DllImport("magapi.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "ID_ColourAdjust")]
         public static extern Return ID_ColourAdjust(IntPtr hSession, [In, MarshalAs(UnmanagedType.U1)] Action ReadWrite, [In, Out, MarshalAs(UnmanagedType.LPStruct)] ColorAdjustment ColourAdj);

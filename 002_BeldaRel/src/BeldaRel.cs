@@ -73,9 +73,12 @@ namespace BeldaRel
         /// <returns>
         /// SDK_STATUS Code
         /// </returns>
-        public unsafe int GetVersion(ushort version)
+        public unsafe int GetVersion(ref ushort version)
         {
-            return NativeMethods.BeldaRel_GetVersion(hSDK, &version);
+            fixed (ushort* v = &version)
+            {
+                return NativeMethods.BeldaRel_GetVersion(hSDK, v);
+            }
         }
 
         //-------------------------------------------------
