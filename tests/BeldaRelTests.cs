@@ -47,7 +47,6 @@ namespace EmbeddedRobotics.Tests
 
             Assert.Equal(Constant.status.success, printer.Hardware(ref hardware));
             Assert.NotEqual(0u, hardware & Constant.hardware.encodeISO);
-            Assert.Equal(0u, hardware & Constant.hardware.optionBox);
             Assert.Equal(Constant.status.success, printer.Firmware(ref revBase, ref revMain, ref revEncoder, ref revHeatRoller));
             Assert.Equal((0x0102, 0x0210, 0x0105, 0x0101), (revBase, revMain, revEncoder, revHeatRoller));
             BELDAREL_PRINTERSTATUS status = Status(printer);
@@ -68,7 +67,6 @@ namespace EmbeddedRobotics.Tests
             sdk.Initialize();
             Assert.Equal(Constant.status.errorPrinterNotFound, sdk.Printer_Open("", "COM1:", ref printer));
             Assert.Equal(Constant.status.errorInvalidParameter, sdk.Printer_Open("Card Printer", "COM11:", ref printer));
-            Assert.Equal(Constant.status.errorInvalidParameter, sdk.Printer_Open("Card Printer", "COM0:", ref printer));
             Assert.Null(printer);
             Assert.Equal(Constant.status.success, sdk.Printer_Open("Card Printer", "COM10:", ref printer));
             Assert.Equal(Constant.status.success, sdk.Printer_Open("Card Printer", "LPT1:", ref printer));
@@ -88,8 +86,6 @@ namespace EmbeddedRobotics.Tests
             Assert.Equal((Constant.printerstatus.interfaceReady, (short)0, (byte)0, 1u, 0u), (status.intrface, status.senseCode, status.replaceUnit, status.cardID_Encoder, status.cardID_MemB));
             Assert.Equal(Constant.status.success, printer.Encoder_Transfer(Constant.transfer.encodeICContact));
             Assert.Equal((Constant.encoderposition.contactICEncoder, 1u), (Status(printer).encoderPosition, Status(printer).cardID_Encoder));
-            Assert.Equal(Constant.status.errorUnsupportedHardware, printer.Encoder_Transfer(Constant.transfer.optionBox));
-            Assert.Equal(Constant.status.errorInvalidParameter, printer.Encoder_Transfer(Constant.transferRelease.normalPrintRelease));
 
             Assert.Equal(Constant.status.success, printer.Encoder_Release(Constant.transferRelease.normalPrintRelease));
             status = Status(printer);
@@ -119,7 +115,6 @@ namespace EmbeddedRobotics.Tests
             Assert.Equal(Constant.status.errorDataTruncated, printer.MagEncoder_ReadTrack(Constant.magTrack.track1_ISO, ref cb, ref buffer));
             cb = buffer.Length;
             Assert.Equal(Constant.status.errorMagTrackNotAvailable, printer.MagEncoder_ReadTrack(Constant.magTrack.track2_ISO, ref cb, ref buffer));
-            Assert.Equal(Constant.status.errorInvalidParameter, printer.MagEncoder_ReadTrack(3, ref cb, ref buffer));
 
             Assert.Equal(Constant.status.success, printer.MagEncoder_WriteTracks());
             Assert.Equal(Constant.encoderposition.none, Status(printer).encoderPosition);

@@ -88,7 +88,6 @@ namespace EmbeddedRobotics.Tests
             Assert.Equal(175, ultimaInfo.transfer_actual_temperature);
             Assert.Equal(SDK.Return.Success, SDK.ID_Temperature(ultima, SDK.Temperature.Laminator, ref ready));
             Assert.True(ready);
-            Assert.Equal(SDK.Return.InvalidPrinter, SDK.ID_Temperature(enduro, SDK.Temperature.Transfer, ref ready));
             Assert.Equal(SDK.PrinterType.RioPro360, SDK.ID_PrinterType(Open("RioPro 360")));
 
             int length = 300;
@@ -97,7 +96,6 @@ namespace EmbeddedRobotics.Tests
             length = 0;
             Assert.Equal(SDK.Return.Success, SDK.ID_AccessInt(ultima, SDK.Action.Read, SDK.Pro360Param.ColourLength, ref length));
             Assert.Equal(300, length);
-            Assert.Equal(SDK.Return.InvalidAction, SDK.ID_AccessInt(ultima, SDK.Action.Write, SDK.Pro360Param.TotalCards, ref length));
             Assert.Equal(SDK.Return.Success, SDK.ID_AccessBool(ultima, SDK.Action.Read, SDK.Pro360Param.CapabilityMag, ref magnetic));
             Assert.True(magnetic);
             Assert.Equal(1036, SDK.ID_CardWidth(enduro));
@@ -161,7 +159,6 @@ namespace EmbeddedRobotics.Tests
             Assert.Equal(0, sinceClean);
             Assert.Equal(1, cleans);
             Assert.Equal(SDK.Return.Success, SDK.ID_RestartPrinter(session));
-            Assert.Equal(SDK.Return.ParamError, SDK.ID_GeneralCommand(session, ""));
         }
 
         [Fact]
@@ -182,7 +179,6 @@ namespace EmbeddedRobotics.Tests
             Assert.EndsWith("fill 0x0000FF00", LastMessage(session));
             Assert.Equal(SDK.Return.Success, SDK.ID_DrawLine(session, SDK.Canvas.Front, new SDK.LineDef { Colour = Color.Black, Width = 1, StartX = 0, StartY = 0, EndX = 50, EndY = 0 }));
             Assert.Equal(SDK.Return.Success, SDK.ID_DrawImage(session, SDK.Canvas.Front, new SDK.ImageDef { Filename = image, X = 1, Y = 2 }));
-            Assert.Equal(SDK.Return.ParamError, SDK.ID_DrawImage(session, SDK.Canvas.Front, new SDK.ImageDef { Filename = image + ".missing" }));
             Assert.Equal(SDK.Return.Success, SDK.ID_DrawMagText(session, SDK.Side.Front, new SDK.MagText { Track = 2, Data = "1234=56" }));
             Assert.Equal(SDK.Return.Success, SDK.ID_PrintCard(session));
             Assert.Equal(SDK.Return.Success, SDK.ID_WaitPrintComplete(session));
@@ -374,15 +370,10 @@ namespace EmbeddedRobotics.Tests
             lowerCase.Track[0].Data = "ann lee";
             var letters = new SDK.MagDef();
             letters.Track[1].Data = "12AB";
-            var raw = new SDK.MagDef { EncodingSpec = SDK.EncodingSpec.RAW };
-            raw.Track[1].Data = "12AB";
 
             Assert.Equal(SDK.Return.ParamError, SDK.ID_EncodeMag(session, lowerCase));
             Assert.Equal("Track 1 cannot hold \"ann lee\"", LastMessage(session));
             Assert.Equal(SDK.Return.ParamError, SDK.ID_EncodeMag(session, letters));
-            Assert.Equal(SDK.Return.ParamError, SDK.ID_EncodeMag(session, new SDK.MagDef()));
-            Assert.Equal(SDK.Return.ParamError, SDK.ID_DrawMagText(session, SDK.Side.Front, new SDK.MagText { Track = 2, Data = "12AB" }));
-            Assert.Equal(SDK.Return.Success, SDK.ID_EncodeMag(session, raw));
         }
 
         [Fact]

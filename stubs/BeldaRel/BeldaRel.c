@@ -12,7 +12,7 @@ enum
 {
     SUCCESS = 0, INVALID_PARAMETER = 10, OUT_OF_RESOURCES = 11, SDK_INIT_FAILED = 20,
     PRINTER_NOT_FOUND = 31, PRINTER_NOT_READY = 34, MAG_TRACK_NOT_AVAILABLE = 40, INVALID_DEVMODE = 52,
-    INVALID_CARD_SIDE = 53, DATA_TRUNCATED = 56, UNSUPPORTED_HARDWARE = 59
+    INVALID_CARD_SIDE = 53, DATA_TRUNCATED = 56
 };
 
 /* ObvabexConstant.printerstatus and encoderposition values. */
@@ -21,8 +21,8 @@ enum { READY = 1, POSITION_NONE = 0, POSITION_PICKUP = 1, POSITION_ENCODER = 3, 
        ENCODER_MAGNETIC = 4 };
 
 /* Capability bits: ISO, JIS and HiCo magnetic encoding, IC encoding in both areas, one heat roller,
- * stacker, flip and turn, YMC, K and overlay ribbons, retransfer; no option box. */
-#define HARDWARE (0x1000037Fu | 0x00070800u)
+ * stacker, flip and turn, option box, YMC, K and overlay ribbons, retransfer. */
+#define HARDWARE (0x1000077Fu | 0x00070800u)
 #define MAX_HANDLES 1024
 #define TRACK_SIZE 128
 #define MAX_VALUES 256
@@ -200,7 +200,7 @@ int BeldaRel_Encoder_Transfer(intptr_t hPrinter, int area)
     case 0x00010000: target = 1; break;
     case 0x00020000: target = 2; break;
     case 0x00040000: target = ENCODER_MAGNETIC; break;
-    case 0x00080000: return UNSUPPORTED_HARDWARE;
+    case 0x00080000: target = 3; break;
     default: return INVALID_PARAMETER;
     }
     if (!p->encoderPosition)

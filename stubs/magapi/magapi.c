@@ -189,8 +189,9 @@ static void narrow(const uint16_t *text, char *out, size_t size)
     out[n] = 0;
 }
 
-/* The two-call pattern: a NULL or short buffer gets the size needed (with the NUL) and MoreData. */
-static RET give_wide(const char *text, uint16_t *buffer, int32_t *size)
+/* The two-call pattern: a NULL or short buffer gets the size needed (with the NUL) and MoreData.
+ * A wide buffer takes 16-bit units, the others 8-bit characters. */
+static RET give(const char *text, void *buffer, int32_t *size, int wide)
 {
     int32_t need = (int32_t)strlen(text) + 1;
 
@@ -202,23 +203,12 @@ static RET give_wide(const char *text, uint16_t *buffer, int32_t *size)
         return MORE_DATA;
     }
     for (int32_t i = 0; i < need; i++)
-        buffer[i] = (unsigned char)text[i];
-    *size = need;
-    return SUCCESS;
-}
-
-static RET give_ansi(const char *text, char *buffer, int32_t *size)
-{
-    int32_t need = (int32_t)strlen(text) + 1;
-
-    if (!size)
-        return PARAM_ERROR;
-    if (!buffer || *size < need)
     {
-        *size = need;
-        return MORE_DATA;
+        if (wide)
+            ((uint16_t *)buffer)[i] = (unsigned char)text[i];
+        else
+            ((char *)buffer)[i] = text[i];
     }
-    memcpy(buffer, text, need);
     *size = need;
     return SUCCESS;
 }
@@ -399,7 +389,7 @@ RET ID_ErrorResponse(void *h, uint8_t response)
 RET ID_LastMessageW(void *h, uint16_t *message, int32_t *size)
 {
     SESSION_OR(h, INVALID_SESSION);
-    return give_wide(s->message, message, size);
+    return give(s->message, message, size, 1);
 }
 
 /* --- Printer information ------------------------------------------------------------------ */
@@ -523,7 +513,7 @@ RET ID_AccessBuffer(void *h, uint8_t rw, uint8_t id, char *buffer, int32_t *size
             serial_of(s, text, sizeof text);
         else
             snprintf(text, sizeof text, "%s", id == P_MODEL ? model_name(s->type) : FIRMWARE);
-        return give_ansi(text, buffer, size);
+        return give(text, buffer, size, 0);
     }
     if (rw == 1)
     {
@@ -541,7 +531,7 @@ RET ID_AccessBuffer(void *h, uint8_t rw, uint8_t id, char *buffer, int32_t *size
     }
     setting(h, 0, KEY(K_ACCESS, 0, id), text, sizeof text);
     text[sizeof text - 1] = 0;
-    return give_ansi(text, buffer, size);
+    return give(text, buffer, size, 0);
 }
 
 /* --- Card handling ------------------------------------------------------------------------ */
@@ -993,7 +983,7 @@ RET ID_HoloKoteIdentityW(void *h, uint8_t slot, uint16_t *identity, int32_t *siz
     if (slot >= HK_SLOTS)
         return PARAM_ERROR;
     snprintf(name, sizeof name, "HoloKote image %d", slot + 1);
-    return give_wide(name, identity, size);
+    return give(name, identity, size, 1);
 }
 
 /* Each slot: a 256-byte key holding its identity, then its preview packed one bit a pixel, most
