@@ -1018,11 +1018,12 @@ namespace SDKShim
             // as it returns.
             IntPtr devmode = Marshal.AllocHGlobal(size);
             ret = ID_GetDevmode(hSession, devmode, ref size);
-            pd.PrinterSettings.SetHdevmode(devmode);
+            if (ret == Return.Success)
+            {
+                pd.PrinterSettings.SetHdevmode(devmode);
+            }
             Marshal.FreeHGlobal(devmode);
-            // Success is returned even if the second ID_GetDevmode call fails, so the first call's
-            // result is the only status a caller sees.
-            return Return.Success;
+            return ret;
         }
 
         /// <summary>

@@ -261,7 +261,7 @@ namespace BeldaRel
             public const UInt32 optionBox = 0x00000400;
             public const UInt32 ribbonYMC = 0x00010000;
             public const UInt32 ribbonK = 0x00020000;
-            public const UInt32 ribbonOP = 0x00040800;
+            public const UInt32 ribbonOP = 0x00040000;
             public const UInt32 ribbonUV = 0x00080000;
             public const UInt32 ribbonPO = 0x00100000;
             public const UInt32 retransfer = 0x10000000;

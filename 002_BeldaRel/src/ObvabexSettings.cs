@@ -66,9 +66,11 @@ namespace BeldaRel
         /// </returns>
         public Int32 Set(Int32 dmField, Int32 cardSide, String value)
         {
-            // ToCharArray copies only the characters; no terminator is appended. A null value
-            // throws NullReferenceException before any native call.
-            return NativeMethods.BeldaRel_Setting_StringSetW(devMode, dmField, cardSide, value.ToCharArray(0, value.Length));
+            // The array ends in a NUL, as the native side reads pszValue up to its terminator. A
+            // null value throws NullReferenceException before any native call.
+            char[] chars = new char[value.Length + 1];
+            value.CopyTo(0, chars, 0, value.Length);
+            return NativeMethods.BeldaRel_Setting_StringSetW(devMode, dmField, cardSide, chars);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ enum { READY = 1, POSITION_NONE = 0, POSITION_PICKUP = 1, POSITION_ENCODER = 3, 
 
 /* Capability bits: ISO, JIS and HiCo magnetic encoding, IC encoding in both areas, one heat roller,
  * stacker, flip and turn, option box, YMC, K and overlay ribbons, retransfer. */
-#define HARDWARE (0x1000077Fu | 0x00070800u)
+#define HARDWARE (0x1000077Fu | 0x00070000u)
 #define MAX_HANDLES 1024
 #define TRACK_SIZE 128
 #define MAX_VALUES 256
