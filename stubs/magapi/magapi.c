@@ -189,19 +189,28 @@ static void narrow(const uint16_t *text, char *out, size_t size)
     out[n] = 0;
 }
 
-/* The two-call pattern: a NULL or short buffer gets the size needed (with the NUL) and MoreData.
- * A wide buffer takes 16-bit units, the others 8-bit characters. */
-static RET give(const char *text, void *buffer, int32_t *size, int wide)
+/* The two-call pattern: a NULL or short buffer gets the size needed and MoreData; one with room
+ * gets the size it is filled to and Success. */
+static RET room(const void *buffer, int32_t *size, int32_t need)
 {
-    int32_t need = (int32_t)strlen(text) + 1;
+    RET ret;
 
     if (!size)
         return PARAM_ERROR;
-    if (!buffer || *size < need)
-    {
-        *size = need;
-        return MORE_DATA;
-    }
+    ret = buffer && *size >= need ? SUCCESS : MORE_DATA;
+    *size = need;
+    return ret;
+}
+
+/* Text by the two-call pattern, its size counting the NUL. A wide buffer takes 16-bit units, the
+ * others 8-bit characters. */
+static RET give(const char *text, void *buffer, int32_t *size, int wide)
+{
+    int32_t need = (int32_t)strlen(text) + 1;
+    RET ret = room(buffer, size, need);
+
+    if (ret)
+        return ret;
     for (int32_t i = 0; i < need; i++)
     {
         if (wide)
@@ -209,7 +218,6 @@ static RET give(const char *text, void *buffer, int32_t *size, int wide)
         else
             ((char *)buffer)[i] = text[i];
     }
-    *size = need;
     return SUCCESS;
 }
 
@@ -862,14 +870,10 @@ RET ID_GetDevmode(void *h, void *devmode, int32_t *size)
 {
     SESSION_OR(h, INVALID_SESSION);
     unsigned char *d = devmode, print[8];
+    RET ret = room(devmode, size, 220);
 
-    if (!size)
-        return PARAM_ERROR;
-    if (!devmode || *size < 220)
-    {
-        *size = 220;
-        return MORE_DATA;
-    }
+    if (ret)
+        return ret;
     memset(d, 0, 220);
     for (int i = 0; i < 31 && s->name[i]; i++)
         d[2 * i] = (unsigned char)s->name[i];
@@ -878,7 +882,6 @@ RET ID_GetDevmode(void *h, void *devmode, int32_t *size)
     *(uint16_t *)(d + 68) = 220;
     *(uint32_t *)(d + 72) = 0x100;
     *(int16_t *)(d + 86) = print[1] ? print[1] : 1;
-    *size = 220;
     return SUCCESS;
 }
 
@@ -992,14 +995,10 @@ RET ID_HoloKotePreview(void *h, uint8_t *previews, int32_t *size)
 {
     SESSION_OR(h, INVALID_SESSION);
     const int32_t record = HK_KEY_SIZE + HK_IMAGE_SIZE, need = HK_SLOTS * record;
+    RET ret = room(previews, size, need);
 
-    if (!size)
-        return PARAM_ERROR;
-    if (!previews || *size < need)
-    {
-        *size = need;
-        return MORE_DATA;
-    }
+    if (ret)
+        return ret;
     memset(previews, 0, need);
     for (int slot = 0; slot < HK_SLOTS; slot++)
     {
@@ -1009,6 +1008,5 @@ RET ID_HoloKotePreview(void *h, uint8_t *previews, int32_t *size)
             if (((n % PREVIEW_WIDTH + n / PREVIEW_WIDTH) / (8 * (slot + 1))) % 2 == 0)
                 image[n / 8] |= (uint8_t)(0x80 >> (n % 8));
     }
-    *size = need;
     return SUCCESS;
 }
