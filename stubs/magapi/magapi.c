@@ -170,6 +170,12 @@ static SESSION *find_session(void *h)
 
 #define SESSION_OR(h, bad) SESSION *s = find_session(h); if (!s) return bad
 
+/* A bad parameter reads as ParamError on an open session, else as InvalidSession. */
+static RET param_error(void *h)
+{
+    return find_session(h) ? PARAM_ERROR : INVALID_SESSION;
+}
+
 static void say(SESSION *s, const char *format, ...)
 {
     va_list args;
@@ -692,14 +698,14 @@ static SESSION *canvas_of(void *h, uint8_t canvas, const void *definition)
 
 #define CANVAS(h, canvas, definition) \
     SESSION *s = canvas_of(h, canvas, definition); \
-    if (!s) return find_session(h) ? PARAM_ERROR : INVALID_SESSION
+    if (!s) return param_error(h)
 
 RET ID_DrawTextW(void *h, uint8_t canvas, const TEXTDEF *text)
 {
     char body[256], font[64];
 
     if (text && (!text->Text || !text->Text[0]))
-        return find_session(h) ? PARAM_ERROR : INVALID_SESSION;
+        return param_error(h);
     CANVAS(h, canvas, text);
     narrow(text->Text, body, sizeof body);
     narrow(text->FontName, font, sizeof font);
@@ -800,7 +806,7 @@ RET ID_WaitPrintComplete(void *h)
 
 /* --- Settings ----------------------------------------------------------------------------- */
 
-#define SIDE_OK(side) if ((side) > 1) return find_session(h) ? PARAM_ERROR : INVALID_SESSION
+#define SIDE_OK(side) if ((side) > 1) return param_error(h)
 
 RET ID_PrintSettings(void *h, uint8_t rw, void *p) { return setting(h, rw, KEY(K_PRINT, 0, 0), p, 8); }
 RET ID_CardSettings(void *h, uint8_t rw, uint8_t side, void *p) { SIDE_OK(side); return setting(h, rw, KEY(K_CARD, side, 0), p, 16); }
@@ -832,7 +838,7 @@ RET ID_AreaHole(void *h, uint8_t rw, uint8_t side, uint8_t kind, uint8_t number,
 {
     SIDE_OK(side);
     if (kind > 1)
-        return find_session(h) ? PARAM_ERROR : INVALID_SESSION;
+        return param_error(h);
     return setting(h, rw, KEY(K_AREAHOLE, side, (kind << 7) | number), p, 16);
 }
 
