@@ -47,6 +47,7 @@ namespace EmbeddedRobotics.Tests
 
             Assert.Equal(Constant.status.success, printer.Hardware(ref hardware));
             Assert.NotEqual(0u, hardware & Constant.hardware.encodeISO);
+            Assert.Equal(Constant.hardware.ribbonOP, hardware & Constant.hardware.ribbonOP);
             Assert.Equal(Constant.status.success, printer.Firmware(ref revBase, ref revMain, ref revEncoder, ref revHeatRoller));
             Assert.Equal((0x0102, 0x0210, 0x0105, 0x0101), (revBase, revMain, revEncoder, revHeatRoller));
             BELDAREL_PRINTERSTATUS status = Status(printer);

@@ -247,9 +247,9 @@ namespace EmbeddedRobotics.Tests
             Assert.Equal((206, SDK.Correction.Perceptual), (left(read), correction));
 
             var resin = new SDK.ResinOptions { BlackText = true, AllBlackIsYMC = true };
-            Assert.Equal(SDK.Return.Success, SDK.ID_ResinOptions(session, SDK.Action.Write, SDK.Side.Front, ref resin));
+            Assert.Equal(SDK.Return.Success, SDK.ID_ResinOptions(session, SDK.Action.Write, SDK.Side.Front, resin));
             resin = new SDK.ResinOptions();
-            SDK.ID_ResinOptions(session, SDK.Action.Read, SDK.Side.Front, ref resin);
+            SDK.ID_ResinOptions(session, SDK.Action.Read, SDK.Side.Front, resin);
             Assert.Equal((true, true, false), (resin.BlackText, resin.AllBlackIsYMC, resin.MonoBitmaps));
 
             SDK.ID_HoloKote(session, SDK.Action.Write, SDK.Side.Front, new SDK.HoloKote { ImageID = 2, Map = 0x0F0F, Rotation = SDK.Rotation.Degrees_180, UseLaminate = true });

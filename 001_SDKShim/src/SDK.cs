@@ -326,12 +326,8 @@ namespace SDKShim
         [DllImport("magapi.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "ID_AreaHole")]
         public static extern Return ID_AreaHole(IntPtr hSession, [In, MarshalAs(UnmanagedType.U1)] Action ReadWrite, [In, MarshalAs(UnmanagedType.U1)] Side SideID, [In, MarshalAs(UnmanagedType.U1)] AreaHole AreaHoleType, [In, MarshalAs(UnmanagedType.U1)] byte AreaHoleNo, [In, Out, MarshalAs(UnmanagedType.LPStruct)] Area AreaHole);
 
-        /// <summary>
-        /// ResinOptions is a class passed by ref with LPStruct, which differs from the other option
-        /// calls that pass the class by value.
-        /// </summary>
         [DllImport("magapi.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "ID_ResinOptions")]
-        public static extern Return ID_ResinOptions(IntPtr hSession, [In, MarshalAs(UnmanagedType.U1)] Action ReadWrite, [In, MarshalAs(UnmanagedType.U1)] Side SideID, [In, Out, MarshalAs(UnmanagedType.LPStruct)] ref ResinOptions Options);
+        public static extern Return ID_ResinOptions(IntPtr hSession, [In, MarshalAs(UnmanagedType.U1)] Action ReadWrite, [In, MarshalAs(UnmanagedType.U1)] Side SideID, [In, Out, MarshalAs(UnmanagedType.LPStruct)] ResinOptions Options);
 
         [DllImport("magapi.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "ID_ResinArea")]
         public static extern Return ID_ResinArea(IntPtr hSession, [In, MarshalAs(UnmanagedType.U1)] Action ReadWrite, [In, MarshalAs(UnmanagedType.U1)] Side SideID, [In, MarshalAs(UnmanagedType.U1)] byte AreaID, [In, Out, MarshalAs(UnmanagedType.LPStruct)] Area Resin);
@@ -1015,14 +1011,20 @@ namespace SDKShim
             }
 
             // SetHdevmode copies the DEVMODE contents, so the unmanaged block can be freed as soon
-            // as it returns.
+            // as it returns or throws.
             IntPtr devmode = Marshal.AllocHGlobal(size);
-            ret = ID_GetDevmode(hSession, devmode, ref size);
-            if (ret == Return.Success)
+            try
             {
-                pd.PrinterSettings.SetHdevmode(devmode);
+                ret = ID_GetDevmode(hSession, devmode, ref size);
+                if (ret == Return.Success)
+                {
+                    pd.PrinterSettings.SetHdevmode(devmode);
+                }
             }
-            Marshal.FreeHGlobal(devmode);
+            finally
+            {
+                Marshal.FreeHGlobal(devmode);
+            }
             return ret;
         }
 

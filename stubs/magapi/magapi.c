@@ -810,8 +810,7 @@ RET ID_WaitPrintComplete(void *h)
 
 RET ID_PrintSettings(void *h, uint8_t rw, void *p) { return setting(h, rw, KEY(K_PRINT, 0, 0), p, 8); }
 RET ID_CardSettings(void *h, uint8_t rw, uint8_t side, void *p) { SIDE_OK(side); return setting(h, rw, KEY(K_CARD, side, 0), p, 16); }
-/* SDK.cs passes ResinOptions by ref, so the marshaller hands on a pointer to the struct's pointer. */
-RET ID_ResinOptions(void *h, uint8_t rw, uint8_t side, void **p) { SIDE_OK(side); return setting(h, rw, KEY(K_RESIN_OPTIONS, side, 0), p ? *p : NULL, 20); }
+RET ID_ResinOptions(void *h, uint8_t rw, uint8_t side, void *p) { SIDE_OK(side); return setting(h, rw, KEY(K_RESIN_OPTIONS, side, 0), p, 20); }
 RET ID_ResinArea(void *h, uint8_t rw, uint8_t side, uint8_t area, void *p) { SIDE_OK(side); return setting(h, rw, KEY(K_RESIN_AREA, side, area), p, 16); }
 RET ID_HoloKote(void *h, uint8_t rw, uint8_t side, void *p) { SIDE_OK(side); return setting(h, rw, KEY(K_HOLOKOTE, side, 0), p, 20); }
 RET ID_HoloPatch(void *h, uint8_t rw, void *p) { return setting(h, rw, KEY(K_HOLOPATCH, 0, 0), p, 8); }
