@@ -1,6 +1,5 @@
 using System;
 using Stripe;
-using StripeSubscription = Stripe.Subscription;
 
 namespace PublishingPortal.DomainModel.Dtos
 {
@@ -9,7 +8,7 @@ namespace PublishingPortal.DomainModel.Dtos
     /// </summary>
     public class ConfirmSubscriptionLicenseRequest
     {
-        public StripeSubscription Subscription { get; set; }
+        public Subscription Subscription { get; set; }
         public Guid[] LicenseIds { get; set; }
     }
 }
