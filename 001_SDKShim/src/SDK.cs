@@ -26,7 +26,7 @@ namespace SDKShim
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct SZVersion
         {
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = (int)20)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
             public string Version;
         };
 
@@ -41,15 +41,15 @@ namespace SDKShim
             public bool bPrinterConnected;
             [MarshalAs(UnmanagedType.U4)]
             public int eModel;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = (int)30)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 30)]
             public string sModel;
             [MarshalAs(UnmanagedType.U4)]
             public int ePrintheadType;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = (int)20)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
             public string sPrinterSerial;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = (int)20)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
             public string sPrintheadSerial;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = (int)20)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
             public string sPCBSerial;
             /// <summary>
             /// Embedded as a fixed 20-character Unicode buffer through SZVersion, while the other
@@ -92,13 +92,13 @@ namespace SDKShim
             public int iMajorError;
             [MarshalAs(UnmanagedType.U4)]
             public int iMinorError;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = (int)20)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
             public string sTagUID;
             [MarshalAs(UnmanagedType.U4)]
             public int iShotsOnFilm;
             [MarshalAs(UnmanagedType.U4)]
             public int iShotsUsed;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = (int)20)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 20)]
             public string sDyeFilmType;
             [MarshalAs(UnmanagedType.U4)]
             public int iColourLength;
@@ -889,11 +889,11 @@ namespace SDKShim
             [MarshalAs(UnmanagedType.U1)]
             public Verify Verify;
             /// <summary>
-            /// ByValArray with SizeConst 3 embeds exactly three MagTrack records inline. Assigning
-            /// an array of another length makes marshalling fail.
+            /// ByValArray with SizeConst MaxTracks embeds exactly three MagTrack records inline.
+            /// Assigning an array of another length makes marshalling fail.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, ArraySubType = UnmanagedType.Struct, SizeConst = 3)]
-            public MagTrack[] Track = new MagTrack[3];
+            [MarshalAs(UnmanagedType.ByValArray, ArraySubType = UnmanagedType.Struct, SizeConst = MaxTracks)]
+            public MagTrack[] Track = new MagTrack[MaxTracks];
         }
 
         /// <summary>

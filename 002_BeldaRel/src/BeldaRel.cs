@@ -48,7 +48,7 @@ namespace BeldaRel
         /// </returns>
         public int Uninitialize()
         {
-            int rc = 0;
+            int rc = ObvabexConstant.status.success;
             // The finally block clears the handle even if the native call throws, so the handle is
             // never released twice, including by the finalizer.
             try
@@ -105,7 +105,7 @@ namespace BeldaRel
             // open fails.
             obvabexPrinter = null;
             int rc = NativeMethods.BeldaRel_Printer_OpenW(hSDK, printerName, portName, &hPtr);
-            if (rc == 0)
+            if (rc == ObvabexConstant.status.success)
             {
                 // The new object owns the native handle and must be closed; its finalizer closes
                 // it otherwise.

@@ -40,7 +40,7 @@ namespace BeldaRel
         /// </returns>
         public int Close()
         {
-            int rc = 0;
+            int rc = ObvabexConstant.status.success;
             // The handle is cleared in finally so a failed or throwing close is not retried by the
             // finalizer.
             try

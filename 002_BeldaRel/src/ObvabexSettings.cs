@@ -87,8 +87,8 @@ namespace BeldaRel
             // The buffer is fixed at 256 characters, so longer values are limited to what the
             // native side fits into it.
             char[] s = new char[256];
-            int rc = NativeMethods.BeldaRel_Setting_StringGetW(devMode, dmField, cardSide, 256, s);
-            if (rc == 0)
+            int rc = NativeMethods.BeldaRel_Setting_StringGetW(devMode, dmField, cardSide, s.Length, s);
+            if (rc == ObvabexConstant.status.success)
             {
                 // The text ends at the first NUL. If there is none, all 256 characters are used.
                 int len = Array.IndexOf(s, '\0');
