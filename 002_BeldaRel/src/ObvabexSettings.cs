@@ -22,10 +22,10 @@ namespace BeldaRel
         // Integer type
 
         /// <summary>
-        /// Set integer data type Printer DevMpde item
+        /// Set integer data type Printer DevMode item
         /// </summary>
-        /// <param name="dmField"> Printer DevMpde item name specifier </param>
-        /// <param name="cardSide"> please see ObvabexConstants.devmode Class for detail</param>
+        /// <param name="dmField"> Printer DevMode item name specifier </param>
+        /// <param name="cardSide"> please see ObvabexConstant.side for detail</param>
         /// <param name="value"> integer value to set </param>
         /// <returns>
         /// SDK_STATUS Code
@@ -36,10 +36,10 @@ namespace BeldaRel
         }
 
         /// <summary>
-        /// Get integer data type Printer DevMpde item
+        /// Get integer data type Printer DevMode item
         /// </summary>
-        /// <param name="dmField"> Printer DevMpde item name specifier </param>
-        /// <param name="cardSide"> please see ObvabexConstants.devmode Class for detail</param>
+        /// <param name="dmField"> Printer DevMode item name specifier </param>
+        /// <param name="cardSide"> please see ObvabexConstant.side for detail</param>
         /// <param name="value"> integer value to get </param>
         /// <returns>
         /// SDK_STATUS Code
@@ -56,10 +56,10 @@ namespace BeldaRel
         // String type
 
         /// <summary>
-        /// Set string(character array) data type Printer DevMpde item
+        /// Set string(character array) data type Printer DevMode item
         /// </summary>
-        /// <param name="dmField"> Printer DevMpde item name specifier </param>
-        /// <param name="cardSide"> please see ObvabexConstants.devmode Class for detail</param>
+        /// <param name="dmField"> Printer DevMode item name specifier </param>
+        /// <param name="cardSide"> please see ObvabexConstant.side for detail</param>
         /// <param name="value"> string value to set </param>
         /// <returns>
         /// SDK_STATUS Code
@@ -74,10 +74,10 @@ namespace BeldaRel
         }
 
         /// <summary>
-        /// Get string(character array) data type Printer DevMpde item
+        /// Get string(character array) data type Printer DevMode item
         /// </summary>
-        /// <param name="dmField"> Printer DevMpde item name specifier </param>
-        /// <param name="cardSide"> please see ObvabexConstants.devmode Class for detail</param>
+        /// <param name="dmField"> Printer DevMode item name specifier </param>
+        /// <param name="cardSide"> please see ObvabexConstant.side for detail</param>
         /// <param name="value"> string value to get </param>
         /// <returns>
         /// SDK_STATUS Code
@@ -102,13 +102,13 @@ namespace BeldaRel
         }
 
         //--------------------
-        // RECT strucure type
+        // RECT structure type
 
         /// <summary>
-        /// Set Rectangle(RECT strucure) settings
+        /// Set Rectangle(RECT structure) settings
         /// </summary>
-        /// <param name="dmField"> Printer DevMpde item name specifier </param>
-        /// <param name="cardSide"> please see ObvabexConstants.devmode Class for detail</param>
+        /// <param name="dmField"> Printer DevMode item name specifier </param>
+        /// <param name="cardSide"> please see ObvabexConstant.side for detail</param>
         /// <param name="index"> not yet implemented. </param>
         /// <param name="rcl"> RECT structure defined </param>
         /// <returns>
@@ -122,10 +122,10 @@ namespace BeldaRel
         }
 
         /// <summary>
-        /// Get Rectandgle(RECT strucure) settings
+        /// Get Rectangle(RECT structure) settings
         /// </summary>
-        /// <param name="dmField"> Printer DevMpde item name specifier </param>
-        /// <param name="cardSide"> please see ObvabexConstants.devmode Class for detail</param>
+        /// <param name="dmField"> Printer DevMode item name specifier </param>
+        /// <param name="cardSide"> please see ObvabexConstant.side for detail</param>
         /// <param name="index"> not yet implemented. </param>
         /// <param name="rcl"> RECT structure defined </param>
         /// <returns>
@@ -188,7 +188,7 @@ namespace BeldaRel
     }
 
     /// <summary>
-    /// (POINT) strucure defined
+    /// (POINT) structure defined
     /// </summary>
     public struct POINT
     {
@@ -200,7 +200,7 @@ namespace BeldaRel
     }
 
     /// <summary>
-    /// (RECT) strucure defined
+    /// (RECT) structure defined
     /// </summary>
     public struct RECT
     {
