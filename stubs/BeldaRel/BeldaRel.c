@@ -1,6 +1,6 @@
 /*
- * Stand-in for the printer's native SDK (BeldaRel.dll) that 002_BeldaRel wraps, written from
- * 002_BeldaRel/src/NativeMethods.cs and the part's structures and status codes. Built by gcc as
+ * Stand-in for the printer's native SDK (BeldaRel.dll) that the BeldaRel part wraps, written from
+ * BeldaRel/NativeMethods.cs and the part's structures and status codes. Built by gcc as
  * BeldaRel.dll.so. No printer is driven: each open printer is a simulated one with an encoder
  * unit and a magnetic encoder, and the Setting_ calls keep their values per DEVMODE handle.
  */

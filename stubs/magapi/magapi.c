@@ -1,6 +1,6 @@
 /*
  * Stand-in for the card printer's native SDK (magapi.dll) that SDKShim.SDK wraps, written from the
- * DllImport declarations and structures in 001_SDKShim/src/SDK.cs. Built by gcc as magapi.dll.so.
+ * DllImport declarations and structures in SDKShim/SDK.cs. Built by gcc as magapi.dll.so.
  * No printer is driven: each session keeps the state of one simulated printer (settings, card
  * location, counters, the magnetic stripe of the card inside, the canvases, HoloKote slots and
  * the last message). The printer type follows the name: "Ultima" in it gives an Ultima, "360" a
